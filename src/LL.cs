@@ -175,8 +175,7 @@ namespace LanotaliumLauncher
             LLStatus.Invoke(new Action<string>(SetStatusText), LLRes.NeedClone);
             Repository.Clone(gitUrl, "./Lanotalium", new CloneOptions
             {
-                CertificateCheck = OnCertificateCheck,
-                OnTransferProgress = OnTransferProgress
+                FetchOptions = { CertificateCheck = OnCertificateCheck, OnTransferProgress = OnTransferProgress }
             });
             // The follow-up pull is what enables launching once the clone is known to be current.
             await UpdateLanotalium();
@@ -265,8 +264,7 @@ namespace LanotaliumLauncher
                 LLStatus.Invoke(new Action<string>(SetStatusText), LLRes.NeedClone);
                 Repository.Clone(remote, "./Lanotalium", new CloneOptions
                 {
-                    CertificateCheck = OnCertificateCheck,
-                    OnTransferProgress = OnTransferProgress
+                    FetchOptions = { CertificateCheck = OnCertificateCheck, OnTransferProgress = OnTransferProgress }
                 });
                 await UpdateLanotalium();
             });
