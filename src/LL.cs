@@ -149,19 +149,13 @@ namespace LanotaliumLauncher
         }
 
         /// <summary>
-        /// Only subfolders are emptied here, so the final Delete of "./Lanotalium" succeeds only if
-        /// no files sit directly in it.
+        /// Removes "./Lanotalium" whole, with the files that sit directly in it.
         /// </summary>
         private void DeleteRepository()
         {
             if (Directory.Exists("./Lanotalium"))
             {
-                foreach (string SrcPath in Directory.GetDirectories("./Lanotalium"))
-                {
-                    DeleteFilesRecursive(new DirectoryInfo(SrcPath).FullName);
-                }
-                //删除文件夹结构
-                Directory.Delete("./Lanotalium");
+                DeleteFilesRecursive(new DirectoryInfo("./Lanotalium").FullName);
             }
         }
 
