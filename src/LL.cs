@@ -104,6 +104,7 @@ namespace LanotaliumLauncher
         {
             Ping pingSender = new Ping();
             PingReply reply = await pingSender.SendPingAsync("www.google.com");
+            pingSender.Dispose();
             if (reply.Status == IPStatus.Success)
             {
                 LLGitSelect.Invoke(new Action<int>(SetSourceIndex), 1);
@@ -204,6 +205,7 @@ namespace LanotaliumLauncher
             }
             catch (Exception)
             {
+                repo?.Dispose();
                 LLStatus.Invoke(new Action<string>(SetStatusText), LLRes.NeedRedownload);
                 await Task.Run(() =>
                 {
@@ -212,6 +214,7 @@ namespace LanotaliumLauncher
                 await InitializeLanotalium();
                 return;
             }
+            repo.Dispose();
             // Only an already up-to-date pull enables launching; any other status is thrown to
             // Launch, whose retry pulls again.
             if (mergeResult.Status == MergeStatus.UpToDate)
@@ -244,6 +247,7 @@ namespace LanotaliumLauncher
 
         private void LLRedownload_Click(object sender, EventArgs e)
         {
+            SetLaunchEnable(false);
             DeleteRepository();
             string remote;
             if (LLGitSelect.SelectedIndex == 0)
@@ -261,7 +265,12 @@ namespace LanotaliumLauncher
                     FetchOptions = { CertificateCheck = OnCertificateCheck, OnTransferProgress = OnTransferProgress }
                 });
                 await UpdateLanotalium();
-            });
+            }).ContinueWith(task =>
+            {
+                File.AppendAllText("./ErrorLog.log", task.Exception.ToString() + "\n\n");
+                LLStatus.Invoke(new Action<string>(SetStatusText), LLRes.HasError);
+                LLLaunch.Invoke(new Action<bool>(SetLaunchEnable), true);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private bool OnCertificateCheck(Certificate certificate, bool valid, string host)

@@ -92,6 +92,7 @@ namespace LanotaliumLauncher.Tests
             Assert.Equal(url, RemoteUrl());
             AssertControlsEnabled();
             Assert.True(File.Exists("./Lanotalium/Lanotalium/Lanotalium.exe"));
+            Assert.DoesNotContain(Path.GetFullPath("./Lanotalium"), File.ReadAllText("/proc/self/maps"));
         }
 
         [Fact]
@@ -134,9 +135,28 @@ namespace LanotaliumLauncher.Tests
             ((ComboBox)Get("LLGitSelect")).SelectedIndex = 0;
             statuses.Clear();
             ((Button)Get("LLRedownload")).PerformClick();
+            Assert.False(Get("LLLaunch").Enabled || Get("LLGitSelect").Enabled || Get("LLRedownload").Enabled);
             Until(() => statuses.LastOrDefault() == LLRes.UpToDate);
             Assert.Equal(LLRes.NeedClone, statuses[0]);
             Assert.Equal(Gitee, RemoteUrl());
+        }
+
+        [Fact]
+        public void RedownloadThatFailsIsReported()
+        {
+            ShowUntil(LLRes.UpToDate);
+            Directory.Move(MirrorRepository, MirrorRepository + ".away");
+            try
+            {
+                ((Button)Get("LLRedownload")).PerformClick();
+                Until(() => statuses.LastOrDefault() == LLRes.HasError);
+            }
+            finally
+            {
+                Directory.Move(MirrorRepository + ".away", MirrorRepository);
+            }
+            Assert.True(File.Exists("./ErrorLog.log"));
+            AssertControlsEnabled();
         }
 
         [Fact]
