@@ -283,7 +283,7 @@ namespace LanotaliumLauncher
         {
             // For example 120 of 450 objects and 3,145,728 bytes shows "120 / 450 (3.00 MB)".
             // Returning true lets the transfer continue.
-            LLStatus.Invoke(new Action<string>(SetStatusText), String.Format("{0} / {1} ({2} MB)", transferProgress.ReceivedObjects, transferProgress.TotalObjects, ((transferProgress.ReceivedBytes) / 1024f / 1024f).ToString("f2")));
+            LLStatus.Invoke(new Action<string>(SetStatusText), String.Format("{0} / {1} ({2} MB)", transferProgress.ReceivedObjects, transferProgress.TotalObjects, (transferProgress.ReceivedBytes / 1024f / 1024f).ToString("f2")));
             return true;//显示进度
         }
 
